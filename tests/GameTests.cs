@@ -74,4 +74,86 @@ public class GameTests {
 		Assert.Empty(Items("Poussiere"));
 		Assert.Contains("Button (310,260,200,50) Jouer",ecran);
 	}
+
+	// Moves every other item out of the way, then the player onto the first one of that name, for one frame
+	static GameObject Pick(Player p,string name){
+		GameObject[] items=Engine.objects.Where(o => o.activeInHierarchy && o.collider!=null && o!=p.gameObject).ToArray();
+		GameObject item=items.First(o => o.name==name);
+		for(int i=0;i<items.Length;i++){
+			if(items[i]!=item){
+				items[i].transform.position=item.transform.position+new Vector3(0,0,10*(i+1));
+			}
+		}
+		p.transform.position=item.transform.position;
+		Cmd("wait 0.02");
+		return item;
+	}
+
+	[Fact]
+	public void KeysTurnMoveBoostAndLift(){
+		Launch("Boost=1","Fly=1");
+		Player p=Play();
+		Cmd("key Z 10");
+		Assert.Equal(-11,p.transform.position.z,3);
+		Cmd("key Q 50");
+		Cmd("key S 10");
+		Assert.Equal(19,p.transform.position.x,3);
+		Cmd("key D 50");
+		Assert.Contains("  Flammes",Cmd("key F 5"));
+		Assert.Equal(-12,p.transform.position.z,3);
+		Assert.Equal(9.5f,p.essence,3);
+		Assert.DoesNotContain("Flammes",Cmd("wait 0.02"));
+		Assert.Contains("  Helice1 animation",Cmd("key Space 3"));
+		Assert.True(p.transform.position.y>0);
+		Assert.DoesNotContain("Helice1 animation",Cmd("wait 2"));
+		Assert.Equal(0,p.transform.position.y);
+	}
+
+	[Fact]
+	public void TouchButtonsMoveLikeKeys(){
+		Launch();
+		Player p=Play();
+		Assert.Equal(4,GUI.calls.Count(c => c.StartsWith("Graphics.DrawTexture")));
+		Cmd("touch 95 115 40");
+		Assert.Equal(-11,p.transform.position.z,3);
+		Launch("Boost=1","Fly=1");
+		Play();
+		Assert.Contains("Graphics.DrawTexture (660,380,50,50) Voler",Host.Show());
+		Assert.Contains("Graphics.DrawTexture (730,380,50,50) Booster",Host.Show());
+	}
+
+	[Fact]
+	public void SettledItemsArePickedUp(){
+		Launch("Boost=1");
+		Player p=Play();
+		Cmd("wait 1.5");
+		GameObject dust=Items("Poussiere")[0];
+		Assert.Equal(0,dust.transform.position.y);
+		Assert.Null(dust.GetComponent<Rigidbody>());
+		Assert.True(dust.collider.isTrigger);
+		Assert.True(dust.animation.isPlaying);
+		Assert.DoesNotContain(Pick(p,"Poussiere"),Engine.objects);
+		Assert.Equal(10,p.score);
+		int batterie=p.batterie;
+		Assert.DoesNotContain(Pick(p,"Batterie"),Engine.objects);
+		Assert.Equal(batterie+5,p.batterie);
+		Assert.DoesNotContain(Pick(p,"Essence"),Engine.objects);
+		Assert.Equal(15,p.essence);
+	}
+
+	[Fact]
+	public void ItemsMetAtTheCapStay(){
+		Launch("Boost=1");
+		Player p=Play();
+		Cmd("wait 1.5");
+		p.batterie=50;
+		p.essence=50;
+		Assert.Contains(Pick(p,"Batterie"),Engine.objects);
+		Assert.Contains(Pick(p,"Essence"),Engine.objects);
+		Assert.Equal(50,p.batterie);
+		Assert.Equal(50,p.essence);
+		p.batterie=49;
+		Pick(p,"Batterie");
+		Assert.Equal(54,p.batterie);
+	}
 }
