@@ -156,4 +156,72 @@ public class GameTests {
 		Pick(p,"Batterie");
 		Assert.Equal(54,p.batterie);
 	}
+
+	static readonly string[] Max={"TempsTune=5","SpawnEssence=5","SpawnPile=5","SpawnPoussiere=5","Boost=1","Fly=1","Speed=1"};
+
+	static int Niveau(int upgrade){
+		return Game.instance.upgradeTab[upgrade].niveauUpgrade;
+	}
+
+	[Fact]
+	public void ShopSellsTheNextLevelAndSavesIt(){
+		Launch("ScoreTotal=100");
+		string ecran=Cmd("click 400 345");
+		Assert.Contains("CameraMenu texture FondUpgrade",ecran);
+		Assert.Contains("Button (50,160,100,100) TempsTune0",ecran);
+		Assert.Contains("Label (50,230,100,100) 10",ecran);
+		Assert.Contains("Button (500,320,100,100) Speed0",ecran);
+		Assert.Contains("Label (500,390,100,100) 50",ecran);
+		Assert.Contains("Button (50,160,100,100) TempsTune1",Cmd("click 100 210"));
+		Assert.True(Game.instance.cameraMenu.audio.isPlaying);
+		string prefs=File.ReadAllText(PlayerPrefs.file);
+		Assert.Contains("ScoreTotal=90",prefs);
+		Assert.Contains("TempsTune=1",prefs);
+		Assert.Contains("Score Total :   90",Cmd("click 700 445"));
+	}
+
+	[Fact]
+	public void ShopRules(){
+		Launch("ScoreTotal=45","TempsTune=4","Speed=1");
+		Cmd("click 400 345");
+		Cmd("click 100 210");// price 50: too dear
+		Assert.Equal(4,Niveau(0));
+		Cmd("click 250 210");// fuel spawn before Boost
+		Assert.Equal(0,Niveau(1));
+		string ecran=Cmd("click 550 370");// Speed at its last level
+		Assert.Equal(1,Niveau(6));
+		Assert.Contains("Button (500,320,100,100) Speed1",ecran);
+		Assert.DoesNotContain("Label (500,390,",ecran);
+		Assert.Equal(new[]{"ScoreTotal=45","TempsTune=4","Speed=1"},File.ReadAllLines(PlayerPrefs.file));
+		Launch("ScoreTotal=45","Boost=1");
+		Cmd("click 400 345");
+		Cmd("click 250 210");
+		Assert.Equal(1,Niveau(1));
+		Launch(Max);
+		Assert.Contains("BOULE MAGIQUE",Cmd("click 400 345"));
+	}
+
+	[Fact]
+	public void UpgradesChangeTheNextRun(){
+		Launch("TempsTune=3","SpawnEssence=2","SpawnPile=2","SpawnPoussiere=2","Boost=1","Fly=1","Speed=1");
+		string ecran=Cmd("click 400 285");
+		Assert.Equal(8,Game.instance.coefTempsTune);
+		Assert.Equal(16,Items("Poussiere").Length);// 10 x 1.3^2
+		Assert.Equal(6,Items("Batterie").Length);// 3 x 1.45^2
+		Assert.Equal(4,Items("Essence").Length);// 3 x 1.2^2
+		Assert.Contains("  MeshBoost\n  MeshFly\n  MeshSpeed",ecran);
+		Assert.Contains("DrawTexture (30,25,100,10) Essence",ecran);
+		Player p=Player.instance;
+		Assert.Equal(new[]{10f,2,10,60},new[]{p.puissanceBoost,p.puissanceVol,p.vitesseDeplacements,p.vitesseRotation});
+	}
+
+	[Fact]
+	public void DeleteSaveZeroesTotalAndLevels(){
+		Launch("ScoreTotal=70","TempsTune=3","Boost=1");
+		Assert.Contains("Score Total :   0",Cmd("click 400 225"));
+		Assert.All(Game.instance.upgradeTab,u => Assert.Equal(0,u.niveauUpgrade));
+		string[] prefs=File.ReadAllLines(PlayerPrefs.file);
+		Assert.Equal(8,prefs.Length);
+		Assert.All(prefs,line => Assert.EndsWith("=0",line));
+	}
 }
