@@ -328,6 +328,7 @@ public class Game : MonoBehaviour {
 		cameraVictoire.SetActive(true);
 		bouleMagique.animation.Play();
 		audio.PlayOneShot(bouleMagiqueSound);
+		CancelInvoke();// arret de la conso de batterie, comme en fin de partie
 		// Destroys the item container and the player before switching to the end screen.
 		Clear();
 		state=STATES.FIN;

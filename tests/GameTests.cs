@@ -224,4 +224,38 @@ public class GameTests {
 		Assert.Equal(8,prefs.Length);
 		Assert.All(prefs,line => Assert.EndsWith("=0",line));
 	}
+
+	// A run with every upgrade bought, then the player onto the magic ball
+	static string Win(){
+		Launch(Max);
+		Player p=Play();
+		GameObject boule=Items("BouleMag2").Single();
+		Assert.Equal("(29.6, 3.9, 10.9)",boule.transform.position.ToString());
+		p.transform.position=boule.transform.position;
+		return Cmd("wait 0.02");
+	}
+
+	[Fact]
+	public void TouchingTheMagicBallWins(){
+		string ecran=Win();
+		Assert.Equal(Game.STATES.FIN,Game.instance.state);
+		Assert.Contains("CameraVictoire\n  BouleMagique animation",ecran);
+		Assert.True(Game.instance.audio.isPlaying);
+		Assert.Empty(Items("Player"));
+		Assert.Empty(Items("Poussiere"));
+		Assert.Empty(Items("BouleMag2"));
+		Assert.Contains("Button (200,10,300,30) MENU",ecran);
+		ecran=Cmd("click 350 25");
+		Assert.Equal(Game.STATES.MENU,Game.instance.state);
+		Assert.DoesNotContain("CameraVictoire",ecran);
+	}
+
+	[Fact]
+	public void RunAfterWinDrainsOncePerSecond(){
+		Win();
+		Cmd("click 350 25");
+		Play();
+		Cmd("wait 2");
+		Assert.Equal(18,Player.instance.batterie);
+	}
 }
