@@ -42,7 +42,6 @@ namespace UnityEngine {
 			Time.time=frame*step;
 			foreach(Behaviour b in Behaviours()){
 				if(!b.started && b.enabled){
-					Awake(b.gameObject);
 					b.started=true;
 					Send(b,"Start");
 				}
@@ -79,7 +78,7 @@ namespace UnityEngine {
 
 		// Awake of each behaviour of an active object and its children, when they join the running scene
 		internal static void Awake(GameObject g){
-			if(!g.activeInHierarchy || !objects.Contains(g)){
+			if(!g.activeInHierarchy){
 				return;
 			}
 			foreach(Component c in g.components.ToArray()){
