@@ -84,7 +84,7 @@ public class Player : MonoBehaviour {
 			helices[1].animation.Play();
 			helices[2].animation.Play();
 		}
-		if(!rotblade && helices[0].animation.isPlaying && Input.touches.Length==0){	//les touches sont gerees dans OnGUI
+		if(!rotblade && helices[0].animation.isPlaying && Input.touchCount==0){	//les touches sont gerees dans OnGUI
 			helices[0].animation.Stop();
 			helices[1].animation.Stop();
 			helices[2].animation.Stop();
@@ -93,7 +93,7 @@ public class Player : MonoBehaviour {
 
 		if(boostBlaze){
 			flammes.SetActive(true);
-		}else if(Input.touches.Length==0){
+		}else if(Input.touchCount==0){
 			flammes.SetActive(false);
 		}
 	}	

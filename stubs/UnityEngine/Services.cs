@@ -27,6 +27,7 @@ namespace UnityEngine {
 	public static class Input {
 		public static HashSet<KeyCode> keys=new HashSet<KeyCode>();
 		public static Touch[] touches{get;set;}=new Touch[0];
+		public static int touchCount{get{return touches.Length;}}
 
 		public static bool GetKey(KeyCode key){
 			return keys.Contains(key);
