@@ -274,13 +274,13 @@ public class Game : MonoBehaviour {
 			case Upgrade.STATES.SPAWN_PILE:
 				// Spawn multipliers grow per level, e.g. 1.45 to the power 2 is about 2.1 times
 				// the base count.
-				upgr.coeff=Mathf.Pow(1.45f,(float)upgr.niveauUpgrade);
+				upgr.coeff=Mathf.Pow(1.45f,upgr.niveauUpgrade);
 				break;
 			case Upgrade.STATES.SPAWN_ESSENCE:
-				upgr.coeff=Mathf.Pow(1.2f,(float)upgr.niveauUpgrade);
+				upgr.coeff=Mathf.Pow(1.2f,upgr.niveauUpgrade);
 				break;
 			case Upgrade.STATES.SPAWN_POUSSIERE:
-				upgr.coeff=Mathf.Pow(1.3f,(float)upgr.niveauUpgrade);
+				upgr.coeff=Mathf.Pow(1.3f,upgr.niveauUpgrade);
 				break;
 			case Upgrade.STATES.BOOST:
 				// Only level exactly 1 turns the ability on; any other value leaves it off.
