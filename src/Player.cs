@@ -175,7 +175,7 @@ public class Player : MonoBehaviour {
 		if(Level.instance.dicoPoints.ContainsKey(collision.gameObject.name)){
 			Destroy(collision.gameObject);//destruction de l'element sur lequel on passe
 			if(collision.gameObject.name=="Poussiere"){
-				score+=10;
+				score+=Level.instance.dicoPoints["Poussiere"];
 			}
 		}
 		// Pickups are only taken while below the cap of 50; otherwise they stay in the level.
