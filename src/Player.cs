@@ -116,14 +116,14 @@ public class Player : MonoBehaviour {
 			// Touch positions start at the bottom of the screen while GUI rects start at the top,
 			// so y is flipped.
 			posTouch.y=Screen.height - posTouch.y;
-			Rect buttonDepl=Game.MyRect(70,340,50,50);
-			if(buttonDepl.Contains(posTouch)){
+			Rect buttonAvancer=Game.MyRect(70,340,50,50);
+			if(buttonAvancer.Contains(posTouch)){
 				// Touch movement runs once per GUI event and per touch, so speed is quartered
 				// here.
 				transform.Translate(Vector3.back *Time.deltaTime*(vitesseDeplacements/4));
 			}
-			Rect buttonDepl2=Game.MyRect(70,420,50,50);
-			if(buttonDepl2.Contains(posTouch)){
+			Rect buttonReculer=Game.MyRect(70,420,50,50);
+			if(buttonReculer.Contains(posTouch)){
 				transform.Translate(Vector3.forward *Time.deltaTime*(vitesseDeplacements/4));
 			}
 			Rect buttonRotG=Game.MyRect(10,380,50,50);
