@@ -18,7 +18,7 @@ public class Game : MonoBehaviour {
 	private int scoreTotal;
 	public float coefTempsTune;//coef de multiplication pour le score en fonction du temps
 	public Upgrade[] upgradeTab;
-	private float delay;
+	private float debutPartie;
 	private bool debloqueBouleMagique=false;
 	
 	void Start () {
@@ -61,7 +61,7 @@ public class Game : MonoBehaviour {
 				scoreTotal+=Player.instance.score;
 				// Survival bonus: seconds played times coefTempsTune times 3, e.g. 20 s at
 				// coefficient 2 adds 120 points.
-				scoreTotal+=(int)((Time.time-delay)*coefTempsTune*3f);//score temps
+				scoreTotal+=(int)((Time.time-debutPartie)*coefTempsTune*3f);//score temps
 				PlayerPrefs.SetInt("ScoreTotal",scoreTotal);
 
 				// Stops the repeating battery drain so it does not keep decrementing a destroyed
@@ -246,7 +246,7 @@ public class Game : MonoBehaviour {
 		Level.instance.GenererItems();
 		InvokeRepeating("consommationBatterie",0.5f,consoBatterie);
 		state=STATES.PLAY;
-		delay=Time.time;
+		debutPartie=Time.time;
 		int tot=0;
 		int maxUpgrade=0;
 		foreach(Upgrade upgr in upgradeTab){
@@ -258,7 +258,7 @@ public class Game : MonoBehaviour {
 		if(tot==maxUpgrade){
 			Level.instance.GenererBouleMagique();
 		}
-		Debug.Log("Delay : "+delay);
+		Debug.Log("Delay : "+debutPartie);
 	}
 	
 	void initializeUpgrade(){
