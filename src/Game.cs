@@ -22,7 +22,7 @@ public class Game : MonoBehaviour {
 	private bool debloqueBouleMagique=false;
 	
 	void Start () {
-		styleTexte.fontSize=setFontSize(20f);
+		styleTexte.fontSize=getFontSize(20f);
 		instance=this;
 		scoreTotal=PlayerPrefs.GetInt("ScoreTotal");
 		Screen.fullScreen=true;
@@ -45,7 +45,7 @@ public class Game : MonoBehaviour {
 	/// Scales a size given for an 800-pixel-wide layout to the current screen width, e.g. 20 on a
 	/// 1600-wide screen gives 40.
 	/// </summary>
-	public int setFontSize(float x){
+	public int getFontSize(float x){
 		return (int)(x*(Screen.width/800f));
 	}
 
