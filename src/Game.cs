@@ -164,7 +164,7 @@ public class Game : MonoBehaviour {
 				}
 			}
 			if(upgradeTab[0].niveauUpgrade<5){
-				GUI.Label(MyRect(50,230,100,100),upgradeTab[0].prixUpgrade[upgradeTab[0].niveauUpgrade]+string.Empty,styleTexte);
+				GUI.Label(MyRect(50,230,100,100),upgradeTab[0].prixUpgrade[upgradeTab[0].niveauUpgrade].ToString(),styleTexte);
 			}
 			
 			if(GUI.Button(MyRect(200,160,100,100),upgradeTab[1].etatUpgrade[upgradeTab[1].niveauUpgrade],styleTexte)){
@@ -174,7 +174,7 @@ public class Game : MonoBehaviour {
 				}
 			}
 			if(upgradeTab[1].niveauUpgrade<5){
-				GUI.Label(MyRect(200,230,100,100),upgradeTab[1].prixUpgrade[upgradeTab[1].niveauUpgrade]+string.Empty,styleTexte);
+				GUI.Label(MyRect(200,230,100,100),upgradeTab[1].prixUpgrade[upgradeTab[1].niveauUpgrade].ToString(),styleTexte);
 			}
 			
 			if(GUI.Button(MyRect(50,320,100,100),upgradeTab[2].etatUpgrade[upgradeTab[2].niveauUpgrade],styleTexte)){
@@ -183,7 +183,7 @@ public class Game : MonoBehaviour {
 				}
 			}
 			if(upgradeTab[2].niveauUpgrade<5){
-				GUI.Label(MyRect(50,390,100,100),upgradeTab[2].prixUpgrade[upgradeTab[2].niveauUpgrade]+string.Empty,styleTexte);
+				GUI.Label(MyRect(50,390,100,100),upgradeTab[2].prixUpgrade[upgradeTab[2].niveauUpgrade].ToString(),styleTexte);
 			}
 			
 			if(GUI.Button(MyRect(200,320,100,100),upgradeTab[3].etatUpgrade[upgradeTab[3].niveauUpgrade],styleTexte)){
@@ -192,7 +192,7 @@ public class Game : MonoBehaviour {
 				}
 			}
 			if(upgradeTab[3].niveauUpgrade<5){
-				GUI.Label(MyRect(200,390,100,100),upgradeTab[3].prixUpgrade[upgradeTab[3].niveauUpgrade]+string.Empty,styleTexte);
+				GUI.Label(MyRect(200,390,100,100),upgradeTab[3].prixUpgrade[upgradeTab[3].niveauUpgrade].ToString(),styleTexte);
 			}
 			
 			if(GUI.Button(MyRect(500,160,100,100),upgradeTab[4].etatUpgrade[upgradeTab[4].niveauUpgrade],styleTexte)){
@@ -203,7 +203,7 @@ public class Game : MonoBehaviour {
 				}
 			}
 			if(upgradeTab[4].niveauUpgrade<1){
-				GUI.Label(MyRect(500,230,100,100),upgradeTab[4].prixUpgrade[upgradeTab[4].niveauUpgrade]+string.Empty,styleTexte);
+				GUI.Label(MyRect(500,230,100,100),upgradeTab[4].prixUpgrade[upgradeTab[4].niveauUpgrade].ToString(),styleTexte);
 			}
 			
 			if(GUI.Button(MyRect(650,160,100,100),upgradeTab[5].etatUpgrade[upgradeTab[5].niveauUpgrade],styleTexte)){
@@ -212,7 +212,7 @@ public class Game : MonoBehaviour {
 				}
 			}
 			if(upgradeTab[5].niveauUpgrade<1){
-				GUI.Label(MyRect(650,230,100,100),upgradeTab[5].prixUpgrade[upgradeTab[5].niveauUpgrade]+string.Empty,styleTexte);
+				GUI.Label(MyRect(650,230,100,100),upgradeTab[5].prixUpgrade[upgradeTab[5].niveauUpgrade].ToString(),styleTexte);
 			}
 			
 			if(GUI.Button(MyRect(500,320,100,100),upgradeTab[6].etatUpgrade[upgradeTab[6].niveauUpgrade],styleTexte)){
@@ -221,7 +221,7 @@ public class Game : MonoBehaviour {
 				}
 			}
 			if(upgradeTab[6].niveauUpgrade<1){
-				GUI.Label(MyRect(500,390,100,100),upgradeTab[6].prixUpgrade[upgradeTab[6].niveauUpgrade]+string.Empty,styleTexte);
+				GUI.Label(MyRect(500,390,100,100),upgradeTab[6].prixUpgrade[upgradeTab[6].niveauUpgrade].ToString(),styleTexte);
 			}
 			break;
 		case STATES.FIN:

@@ -75,7 +75,7 @@ public class Player : MonoBehaviour {
 			if(transform.position.y < 4.4f && Game.instance.fly){
 				rotblade=true;
 				rigidbody.AddForce(puissanceVol * Vector3.up,ForceMode.Impulse);
-				Debug.Log(transform.position + string.Empty);
+				Debug.Log(transform.position);
 			}
 		}
 //rotation helices
@@ -139,7 +139,7 @@ public class Player : MonoBehaviour {
 				if(transform.position.y < 4.4f && Game.instance.fly){
 					rotblade=true;
 					rigidbody.AddForce(3.1f * Vector3.up,ForceMode.Impulse);
-					Debug.Log(transform.position + string.Empty);
+					Debug.Log(transform.position);
 				}
 			}
 			Rect buttonBoost=Game.MyRect(730,380,50,50);
