@@ -16,8 +16,8 @@ public class Player : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Start runs after Game has set the flags, so each upgrade doubles the values set in the
-	/// inspector once per spawned player.
+	/// Start runs after Game has set the flags, so boost and speed double the values set in the
+	/// inspector and fly sets the lift to 2, once per spawned player.
 	/// </summary>
 	void Start () {
 		if(Game.instance.boost){
